@@ -56,7 +56,7 @@ public class MissileObject : ProjectileObject
         
         if (NetworkProjectile != null && NetworkProjectile.OwnerObject != null)
         {
-            SetTrailColor(NetworkProjectile.OwnerObject.EntityColor);
+            SetTrailColor(((NetworkEntity)NetworkProjectile.OwnerObject).EntityColor);
         }
         else
         {

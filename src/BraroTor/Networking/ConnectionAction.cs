@@ -1,0 +1,6 @@
+using System.Net;
+
+namespace BraroTor.Networking
+{
+    public delegate void ConnectionAction(IPEndPoint endpoint);
+}

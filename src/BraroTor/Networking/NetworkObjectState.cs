@@ -1,0 +1,8 @@
+namespace BraroTor.Networking
+{
+    public enum NetworkObjectState
+    {
+        Exist,
+        Destroyed
+    }
+}

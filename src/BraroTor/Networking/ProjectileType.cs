@@ -1,0 +1,8 @@
+namespace BraroTor.Networking
+{
+    public enum ProjectileType
+    {
+        Slug,
+        Missile
+    }
+}

@@ -1,0 +1,4 @@
+namespace BraroTor.Networking
+{
+    public delegate void ServerNotResponding();
+}

@@ -1,0 +1,11 @@
+namespace BraroTor.Networking
+{
+    public enum TransportPacketType
+    {
+        Sync,
+        Object,
+        Rpc,
+        Input,
+        Resource
+    }
+}
