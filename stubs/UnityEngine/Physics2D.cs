@@ -168,7 +168,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         // The pairs of colliders that overlapped at the last step, for enter, stay and exit.
-        private static HashSet<ColliderPair> s_overlaps = new HashSet<ColliderPair>();
+        private static HashSet<ColliderPair> m_overlaps = new HashSet<ColliderPair>();
 
         // Every enabled circle, on the layers of the mask, that touches the circle moved from origin
         // along direction by distance; the nearest first. With no direction it is an overlap query.
@@ -239,7 +239,9 @@ namespace UnityEngine
                 {
                     CircleCollider2D a = circles[i];
                     CircleCollider2D b = circles[j];
-                    if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject)
+                    // As in Unity, a pair takes part only where one of its objects moves with a body.
+                    if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject
+                        || (a.GetComponentInParent<Rigidbody2D>() == null && b.GetComponentInParent<Rigidbody2D>() == null))
                     {
                         continue;
                     }
@@ -252,16 +254,16 @@ namespace UnityEngine
             }
             foreach (ColliderPair pair in now)
             {
-                send(pair, s_overlaps.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+                send(pair, m_overlaps.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
             }
-            foreach (ColliderPair pair in s_overlaps)
+            foreach (ColliderPair pair in m_overlaps)
             {
                 if (!now.Contains(pair))
                 {
                     send(pair, "OnTriggerExit2D");
                 }
             }
-            s_overlaps = now;
+            m_overlaps = now;
         }
 
         // Each object gets the other one's collider. A destroyed collider takes no further part.

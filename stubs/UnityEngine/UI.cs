@@ -112,7 +112,7 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        private static EventSystem s_current;
+        private static EventSystem m_current;
 
         private GameObject m_selected;
 
@@ -121,14 +121,14 @@ namespace UnityEngine.EventSystems
         {
             get
             {
-                if (s_current == null)
+                if (m_current == null)
                 {
                     EventSystem made = new GameObject("EventSystem").AddComponent<EventSystem>();
-                    s_current = made;
+                    m_current = made;
                 }
-                return s_current;
+                return m_current;
             }
-            set { s_current = value; }
+            set { m_current = value; }
         }
 
         public GameObject currentSelectedGameObject
@@ -138,7 +138,7 @@ namespace UnityEngine.EventSystems
 
         protected virtual void Awake()
         {
-            s_current = this;
+            m_current = this;
         }
 
         public void SetSelectedGameObject(GameObject selected)
