@@ -22,7 +22,7 @@ public class HideTAB : MonoBehaviour {
 	}
 	public void HideObjects()
 	{
-		for (int i = 0; i > ObjectsToHide.Count; i++) 
+		for (int i = 0; i < ObjectsToHide.Count; i++) 
 		{
 			// Each entry flips from its current active state, so calling twice restores it.
 			ObjectsToHide[i].gameObject.SetActive(!ObjectsToHide[i].gameObject.activeInHierarchy);

@@ -33,7 +33,9 @@ public class InGameMenu : MonoBehaviour {
 	}
 
 	void Awake() {
-		if (NetworkObject.IsServer) {
+		// Awake runs before the Bootloader starts the network, so the host is told by the missing
+		// "Host" value, as Bootloader tells it.
+		if (AppValues.GetValue ("Host") == string.Empty) {
 			// Only the host sees the game password, read from app values into the scene's
 			// "PasswordText".
 			GameObject.Find ("PasswordText").GetComponent<Text> ().text = AppValues.GetValue ("GamePass");

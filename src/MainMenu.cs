@@ -230,7 +230,7 @@ public class MainMenu : MonoBehaviour
 
     public void OnFeedbackButton()
     {
-        Process.Start("https://feedback.example/form");
+        Process.Start(new ProcessStartInfo("https://feedback.example/form") { UseShellExecute = true });
     }
 
     public void OnPasswordChange(string value)

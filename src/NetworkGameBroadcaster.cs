@@ -29,18 +29,27 @@ public class NetworkGameBroadcaster : MonoBehaviour
     
     /// <summary>
     /// Announces the game every BroadcastInterval seconds, after a 1 s delay, to the broadcast
-    /// address on BroadcastPort; the advertised server address is the first address DNS returns for
+    /// address (or the setting BroadcastAddress) on BroadcastPort; the advertised server address is the first address DNS returns for
     /// this host.
     /// </summary>
     private void broadcast()
     {
         NetworkLoop.SchedulePacket(new SyncHello(ServerName)
         {
-            ClientEndpoint = new IPEndPoint(IPAddress.Broadcast, BroadcastPort),
+            ClientEndpoint = new IPEndPoint(broadcastAddress(), BroadcastPort),
             ServerEndpoint = new IPEndPoint(Dns.GetHostAddresses(Dns.GetHostName())[0], 1100),
             PlayerCount = Player.PlayerCount,
             IsPasswordProtected=m_isPasswordProtected
         });
         return;
+    }
+
+    /// <summary>
+    /// The setting BroadcastAddress, where one is set, keeps the announcement to that address.
+    /// </summary>
+    private static IPAddress broadcastAddress()
+    {
+        string address = AppValues.GetValue("BroadcastAddress");
+        return address != string.Empty ? IPAddress.Parse(address) : IPAddress.Broadcast;
     }
 }
