@@ -27,15 +27,11 @@ namespace BraroTor
          */
         public float GetAxis(AxisCode code)
         {
+            // The main thread calls this, so it cannot wait here for a task of its own; the ship
+            // respawns through OnDestroyed, and a destroyed ship takes no input.
             if (NPlayerObject != null && NPlayerObject.ObjectState == NetworkObjectState.Destroyed)
             {
-                WaitableSyncTask task = new WaitableSyncTask((objects) =>
-                    {
-                        SpawnPlayer();
-                        return null;
-                    });
-                UnitySyncObject.Singleton.Enqueue(task);
-                task.WaitDone();
+                return 0f;
             }
 				
             return GetAxis((int)code);

@@ -435,7 +435,7 @@ namespace UnityEngine
             }
         }
 
-        // The console program: opens the level, then runs frames in real time, one device line a frame.
+        // The console program: opens the level, then runs frames in real time, one device line after each frame.
         public static void Run(int level)
         {
             var lines = new BlockingCollection<string>();
@@ -457,6 +457,8 @@ namespace UnityEngine
             while (!m_quit)
             {
                 double now = clock.Elapsed.TotalSeconds;
+                Step((float)Math.Min(now - last, 0.1));
+                last = now;
                 if (now >= readAt)
                 {
                     string line;
@@ -469,8 +471,6 @@ namespace UnityEngine
                         m_quit = true;
                     }
                 }
-                Step((float)Math.Min(now - last, 0.1));
-                last = now;
                 double sleep = 1.0 / 60 - (clock.Elapsed.TotalSeconds - now);
                 if (sleep > 0)
                 {

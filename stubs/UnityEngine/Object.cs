@@ -99,7 +99,12 @@ namespace UnityEngine
             }
             GameObject source = original is Component ? ((Component)original).gameObject : (GameObject)original;
             var map = new Dictionary<Object, Object>();
-            GameObject copy = Engine.DeferAwake(() => copyHierarchy(source, null, map));
+            GameObject copy = Engine.DeferAwake(() =>
+            {
+                GameObject made = copyHierarchy(source, null, map);
+                Engine.Awaken(made);
+                return made;
+            });
             copy.name = source.name + "(Clone)";
             if (placed)
             {

@@ -41,6 +41,8 @@ namespace BraroTor.Networking
             NetworkObject.IsServer = true;
             m_transportConnection = transportConnection;
             UnitySyncObject.DebugLog("Server started");
+            m_indexWatch = new Watch();
+            m_indexWatch.Start();
             m_receiveLoop = new Loop(serverReceive);
             m_sendLoop = new Loop(serverSend);
             m_receiveLoop.Start();
@@ -48,8 +50,6 @@ namespace BraroTor.Networking
             m_receiveLoop.IterationInterval = m_interval;
             m_sendLoop.IterationInterval = m_interval;
             m_running = true;
-            m_indexWatch = new Watch();
-            m_indexWatch.Start();
         }
 
         public static void serverIteration()
@@ -207,12 +207,12 @@ namespace BraroTor.Networking
         {
             NetworkObject.IsServer = false;
             m_transportConnection = transportConnection;
+            m_serverResponseWatch = new Watch();
+            m_serverResponseWatch.Start();
             m_receiveLoop = new Loop(clientReceive);
             m_sendLoop = new Loop(clientSend);
             m_receiveLoop.Start();
             m_sendLoop.Start();
-            m_serverResponseWatch = new Watch();
-            m_serverResponseWatch.Start();
             m_running = true;
         }
 
