@@ -1,6 +1,8 @@
 // The prefabs of the game level, as a Unity project keeps them under Resources/Prefabs: the ship,
 // the projectiles, the effects, the HUD pieces, the chat panel and the score row.
 using System;
+using BraroTor;
+using BraroTor.Networking;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -100,22 +102,24 @@ namespace Example
             body.mass = 1f;
             body.angularDrag = 1f;
 
-            // Each required component before the script that requires it.
+            // Each required component before the script that requires it. The controls come before
+            // the PlayerObject: on the server they copy the body's pose into the entity in Update,
+            // from which PlayerObject's Update then sets the transform.
             ship.AddComponent<Destructible>().HullStrength = 100;
-            ship.AddComponent<PlayerObject>();
-
-            // The controls first: PhysicsRotateTowards requires a GameEntityController, which they are.
             SpaceFighterControls controls = ship.AddComponent<SpaceFighterControls>();
             controls.MaxVelocity = 400f;
             controls.Acceleration = 5000f;
             controls.Deceleration = 2500f;
             controls.Rotation = 30f;
 
+            // PhysicsRotateTowards requires a GameEntityController, which the controls are.
             PhysicsRotateTowards turn = ship.AddComponent<PhysicsRotateTowards>();
             // The ship thrusts along its up axis.
             turn.TopView = true;
             turn.RotationTorque = 10f;
             turn.MaxAngularVelocity = 50f;
+
+            ship.AddComponent<PlayerObject>();
 
             // The planets' gravity fields register with it; the camera rolls by it.
             AddScript(ship, "GravityRegistry");
@@ -138,15 +142,25 @@ namespace Example
             // The engine trail takes the player's colour.
             particles("EngineTrail", ship, new Vector3(0f, -8f, 0f));
 
-            // --- WEAPONS GO HERE -------------------------------------------------------------
-            // The ship's weapon class (a WeaponController) is not written yet. Its objects are
-            // added here as direct children of the ship root, since WeaponController.Start reads
-            // the PlayerObject of transform.parent; e.g. a slug gun firing on Action0 with
-            // Resources.Load(GamePrefabs.Slug) and a rocket launcher on Action1 with
-            // Resources.Load(GamePrefabs.LightRocket), each at its muzzle position.
-            // ----------------------------------------------------------------------------------
+            // The weapons are direct children of the ship, since WeaponController.Start reads the
+            // PlayerObject of its parent; each sits at its muzzle, outside the hull, turned so that
+            // its right axis, along which the projectile flies, is the ship's up axis.
+            weapon("SlugGun", ship, AxisCode.Action0, ProjectileType.Slug, "Prefabs/Projectiles/Slug", 200f, 4f);
+            weapon("RocketLauncher", ship, AxisCode.Action1, ProjectileType.Missile, "Prefabs/Projectiles/Light Rocket", 50f, 0.5f);
 
             return ship;
+        }
+
+        private static void weapon(string name, GameObject ship, AxisCode input, ProjectileType type, string prefab, float muzzleVelocity, float rateOfFire)
+        {
+            ProjectileWeapon weapon = Build.Add<ProjectileWeapon>(name, ship);
+            weapon.transform.localPosition = new Vector3(0f, 12f, 0f);
+            weapon.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
+            weapon.FireInput = input;
+            weapon.Type = type;
+            weapon.ProjectilePrefab = (GameObject)Resources.Load(prefab);
+            weapon.MuzzleVelocity = muzzleVelocity;
+            weapon.RateOfFire = rateOfFire;
         }
 
         // The projectiles: a trigger body that damages what it meets and expires after its lifetime.

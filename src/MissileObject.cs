@@ -124,6 +124,7 @@ public class MissileObject : ProjectileObject
         // Just shoot - Calculate the forward speed initial velocity and set
         Vector2 v = (Vector2)gObject.transform.right * muzzleVelocity + parentVelocity;
 
+        gObject.GetComponent<Rigidbody2D>().velocity = v;
         missile.NetworkProjectile.Position = position;
         missile.NetworkProjectile.Velocity = v;
         missile.NetworkProjectile.Rotation = rotation;

@@ -33,6 +33,8 @@ public class SlugObject : ProjectileObject
         // (1,0) * 20 + (3,0) gives (23,0).
         Vector2 vel = (Vector2)slugProj.transform.right * muzzleVelocity + parentVelocity;
 
+        slugProj.GetComponent<Rigidbody2D> ().velocity = vel;
+
         // Network state mirrors the transform so clients spawn the slug in the same place.
         sObject.NetworkProjectile.Position = position; 
         sObject.NetworkProjectile.Velocity = vel;

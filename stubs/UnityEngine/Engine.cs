@@ -83,6 +83,7 @@ namespace UnityEngine
                 {
                     return null;
                 }
+                bool wasBuildingAsset = m_buildingAsset;
                 m_buildingAsset = true;
                 try
                 {
@@ -90,7 +91,7 @@ namespace UnityEngine
                 }
                 finally
                 {
-                    m_buildingAsset = false;
+                    m_buildingAsset = wasBuildingAsset;
                 }
                 m_prefabs[path] = prefab;
             }
@@ -330,9 +331,11 @@ namespace UnityEngine
                 Debug.LogError("Level " + level + " is not registered.");
                 return;
             }
-            foreach (GameObject gameObject in SceneObjects)
+            // What the level's OnDestroy messages make goes too.
+            GameObject[] leaving;
+            while ((leaving = SceneObjects.Where(g => g.transform.parent == null && !g.m_keepOnLoad).ToArray()).Length > 0)
             {
-                if (gameObject.transform.parent == null && !gameObject.m_keepOnLoad)
+                foreach (GameObject gameObject in leaving)
                 {
                     DestroyNow(gameObject);
                 }

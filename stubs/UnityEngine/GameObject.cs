@@ -99,7 +99,8 @@ namespace UnityEngine
             return component;
         }
 
-        internal Component addComponentUnawake(Type type)
+        // A copy made by Instantiate brings its required components itself (addRequired false).
+        internal Component addComponentUnawake(Type type, bool addRequired = true)
         {
             // UI objects are placed by a RectTransform.
             if ((type == typeof(RectTransform) || type.Namespace == "UnityEngine.UI") && !(m_transform is RectTransform))
@@ -122,7 +123,7 @@ namespace UnityEngine
             m_components.Add(component);
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponent(require.Type) == null)
+                if (addRequired && GetComponent(require.Type) == null)
                 {
                     addComponentUnawake(require.Type);
                 }

@@ -152,7 +152,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                map[component] = copy.addComponentUnawake(component.GetType());
+                map[component] = copy.addComponentUnawake(component.GetType(), false);
             }
             foreach (Transform child in source.transform.m_children.ToArray())
             {
