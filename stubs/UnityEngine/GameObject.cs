@@ -203,7 +203,7 @@ namespace UnityEngine
         {
             foreach (Component component in m_components.ToArray())
             {
-                if (component is MonoBehaviour && !component.m_destroyed)
+                if (component is MonoBehaviour && !component.m_destroyed && ((Behaviour)component).isActiveAndEnabled)
                 {
                     Engine.Call(component, methodName, value);
                 }
