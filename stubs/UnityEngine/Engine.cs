@@ -435,6 +435,8 @@ namespace UnityEngine
                 int level = m_pendingLevel;
                 m_pendingLevel = -1;
                 LoadLevel(level);
+                // The new level starts before the screen is next looked at.
+                callAll(null, true);
             }
         }
 
