@@ -144,17 +144,18 @@ namespace Example
 
             // The weapons are direct children of the ship, since WeaponController.Start reads the
             // PlayerObject of its parent; each sits at its muzzle, outside the hull, turned so that
-            // its right axis, along which the projectile flies, is the ship's up axis.
-            weapon("SlugGun", ship, AxisCode.Action0, ProjectileType.Slug, "Prefabs/Projectiles/Slug", 200f, 4f);
-            weapon("RocketLauncher", ship, AxisCode.Action1, ProjectileType.Missile, "Prefabs/Projectiles/Light Rocket", 50f, 0.5f);
+            // its right axis, along which the projectile flies, is the ship's up axis. The two muzzles
+            // sit apart, so that the slugs do not shoot down the ship's own rockets.
+            weapon("SlugGun", ship, -5f, AxisCode.Action0, ProjectileType.Slug, "Prefabs/Projectiles/Slug", 200f, 4f);
+            weapon("RocketLauncher", ship, 5f, AxisCode.Action1, ProjectileType.Missile, "Prefabs/Projectiles/Light Rocket", 50f, 0.5f);
 
             return ship;
         }
 
-        private static void weapon(string name, GameObject ship, AxisCode input, ProjectileType type, string prefab, float muzzleVelocity, float rateOfFire)
+        private static void weapon(string name, GameObject ship, float x, AxisCode input, ProjectileType type, string prefab, float muzzleVelocity, float rateOfFire)
         {
             ProjectileWeapon weapon = Build.Add<ProjectileWeapon>(name, ship);
-            weapon.transform.localPosition = new Vector3(0f, 12f, 0f);
+            weapon.transform.localPosition = new Vector3(x, 12f, 0f);
             weapon.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
             weapon.FireInput = input;
             weapon.Type = type;

@@ -144,6 +144,7 @@ public class StandalonePhysicsTurnToMouse : MonoBehaviour
             HasTarget = !HasTarget;
         }
 
+        addStatusText();
     }
 
     void LateUpdate()
