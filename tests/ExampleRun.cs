@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -102,6 +104,45 @@ namespace Tests
             string screen = null;
             WaitUntil(() => Regex.IsMatch(screen = Show(), pattern, RegexOptions.Multiline), "screen /" + pattern + "/", seconds);
             return screen;
+        }
+
+        // The ports 1100 and 1101 are fixed in the code: waits while another run on this machine holds them.
+        public static void WaitForFreePorts()
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (true)
+            {
+                try
+                {
+                    using (new UdpClient(new IPEndPoint(IPAddress.Any, 1100)))
+                    using (new UdpClient(new IPEndPoint(IPAddress.Any, 1101)))
+                    {
+                        return;
+                    }
+                }
+                catch (SocketException) when (clock.Elapsed.TotalSeconds < 60)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+        }
+
+        // Starts a host until it gets the ports (another run may take them meanwhile) and its ship is synced.
+        public static ExampleRun Hosting(Func<ExampleRun> start)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (true)
+            {
+                WaitForFreePorts();
+                ExampleRun host = start();
+                host.WaitForLog("Camera synced with player|Address already in use");
+                if (!host.Log.Contains("Address already in use") || clock.Elapsed.TotalSeconds > 60)
+                {
+                    host.WaitForLog("Camera synced with player", 1);
+                    return host;
+                }
+                host.Dispose();
+            }
         }
 
         public bool HasExited

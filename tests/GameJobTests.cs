@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -38,7 +36,7 @@ namespace Tests
                 for (int attempt = 0; !NetworkLoop.IsRunning; ++attempt)
                 {
                     Assert.True(attempt < 20, "port 1100 stays busy");
-                    waitForFreePort();
+                    ExampleRun.WaitForFreePorts();
                     Engine.LoadLevel(0);
                     Run(0.1);
                     Engine.Device("click HostGameButton");
@@ -55,24 +53,6 @@ namespace Tests
             {
                 Dispose();
                 throw;
-            }
-        }
-
-        // Other runs of the example host on port 1100 for a while: wait until it is free.
-        private static void waitForFreePort()
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (true)
-            {
-                try
-                {
-                    new UdpClient(new IPEndPoint(IPAddress.Any, 1100)).Dispose();
-                    return;
-                }
-                catch (SocketException) when (clock.Elapsed.TotalSeconds < 120)
-                {
-                    Thread.Sleep(200);
-                }
             }
         }
 

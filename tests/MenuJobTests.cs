@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net.NetworkInformation;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -57,14 +53,16 @@ namespace Tests
         [Fact]
         public void ColourApplyStoresPlayerColorAndTheHostedShipTakesIt()
         {
-            using (var run = Hosting(() => new ExampleRun(Local), r =>
+            using (var run = ExampleRun.Hosting(() =>
             {
+                var r = new ExampleRun(Local);
                 r.Send("click HostGameButton");
                 Assert.Contains("ColorTitle: Colour", r.Show());
                 r.Send("set HueScrollbar 0.5", "set SaturationScrollbar 0.5", "set BrightnessScrollbar 0.8", "click ApplyButton");
                 Assert.DoesNotContain("ColorTitle", r.Show());
                 Assert.Contains("PlayerColor=66CCCC", File.ReadAllLines(Path.Combine(r.Folder, "config.ini")));
                 r.Send("type HostNameInputField Painter", "click HostButton");
+                return r;
             }))
             {
                 Say(run, "look");
@@ -107,7 +105,7 @@ namespace Tests
         [Fact]
         public void TabShowsAScoreRowAPlayerForHostAndClient()
         {
-            using (var host = Hosting(() => new ExampleRun(HostConfig, 1)))
+            using (var host = ExampleRun.Hosting(() => new ExampleRun(HostConfig, 1)))
             using (var client = new ExampleRun(ClientConfig, 1))
             {
                 client.WaitForLog("Camera synced with player");
@@ -127,7 +125,7 @@ namespace Tests
         [Fact]
         public void ChatLinesReachHostAndClientAndJoinsShowAsSystemLines()
         {
-            using (var host = Hosting(() => new ExampleRun(HostConfig, 1)))
+            using (var host = ExampleRun.Hosting(() => new ExampleRun(HostConfig, 1)))
             using (var client = new ExampleRun(ClientConfig, 1))
             {
                 client.ShowUntil("^TextField: .*<color=#FF0000>Clienty joined</color>");
@@ -147,8 +145,12 @@ namespace Tests
         [Fact]
         public void InGameMenuOpensClosesHelpsSavesReturnsToMainMenuAndQuits()
         {
-            using (var run = Hosting(() => new ExampleRun(Local), r =>
-                r.Send("click HostGameButton", "type HostNameInputField Hosty", "type HostPasswordInputField secret", "click HostButton")))
+            using (var run = ExampleRun.Hosting(() =>
+            {
+                var r = new ExampleRun(Local);
+                r.Send("click HostGameButton", "type HostNameInputField Hosty", "type HostPasswordInputField secret", "click HostButton");
+                return r;
+            }))
             {
                 run.Send("key Escape", "axis Vertical 1", "wait 1");
                 string open = run.Show();
@@ -191,39 +193,6 @@ namespace Tests
         private static int Velocity(string screen)
         {
             return int.Parse(Regex.Match(screen, @"^VelocityText\(Clone\): Velocity: (\d+)", RegexOptions.Multiline).Groups[1].Value);
-        }
-
-        // Ports 1100 and 1101 are fixed: waits while another run on this machine holds the game
-        // port, starts the run (and makes it host), and starts again if another took the port
-        // meanwhile; returns once the host's ship is synced.
-        private static ExampleRun Hosting(Func<ExampleRun> start, Action<ExampleRun> host = null)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (true)
-            {
-                while (IPGlobalProperties.GetIPGlobalProperties().GetActiveUdpListeners().Any(e => e.Port == 1100)
-                    && clock.Elapsed.TotalSeconds < 60)
-                {
-                    Thread.Sleep(500);
-                }
-                ExampleRun run = start();
-                try
-                {
-                    host?.Invoke(run);
-                    run.WaitForLog("Server started|Address already in use");
-                    if (!run.Log.Contains("Address already in use") || clock.Elapsed.TotalSeconds > 60)
-                    {
-                        run.WaitForLog("Camera synced with player");
-                        return run;
-                    }
-                }
-                catch
-                {
-                    run.Dispose();
-                    throw;
-                }
-                run.Dispose();
-            }
         }
 
         // A score board row: the texts of the player's name, score, kills, assists and deaths.

@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -160,7 +158,7 @@ namespace Tests
         [Fact]
         public void ServerMenuHostsJoinsByAddressAndJoinsFirstFound()
         {
-            using (ExampleRun host = Hosting(() =>
+            using (ExampleRun host = ExampleRun.Hosting(() =>
             {
                 var run = new ExampleRun(Config + "PlayerName=Alice\n", 2);
                 run.ShowUntil("^ServerMenuTitle: Server$");
@@ -198,7 +196,7 @@ namespace Tests
         // Hosts from the main menu as a player named Alice; returns once the host's ship is synced.
         private static ExampleRun Host(string gameName, string password = null)
         {
-            return Hosting(() =>
+            return ExampleRun.Hosting(() =>
             {
                 var host = new ExampleRun(Config);
                 host.Send("click HostGameButton", "type HostNameInputField Alice", "type GameNameInputField " + gameName);
@@ -211,25 +209,6 @@ namespace Tests
             });
         }
 
-        // Starts a host until it gets the ports (another run on this machine may hold them) and its
-        // ship is synced.
-        private static ExampleRun Hosting(Func<ExampleRun> start)
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (true)
-            {
-                WaitForFreePorts();
-                ExampleRun host = start();
-                host.WaitForLog("Camera synced with player|Address already in use");
-                if (!host.Log.Contains("Address already in use") || clock.Elapsed.TotalSeconds > 60)
-                {
-                    host.WaitForLog("Camera synced with player", 1);
-                    return host;
-                }
-                host.Dispose();
-            }
-        }
-
         // Clicks Refresh in the open server panel until the screen matches.
         private static string RefreshUntil(ExampleRun run, string pattern)
         {
@@ -240,27 +219,6 @@ namespace Tests
                 return Regex.IsMatch(screen = run.Show(), pattern, RegexOptions.Multiline);
             }, "server list /" + pattern + "/", 15);
             return screen;
-        }
-
-        // The ports are fixed: waits while another run on this machine still holds them.
-        private static void WaitForFreePorts()
-        {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (true)
-            {
-                try
-                {
-                    using (new UdpClient(new IPEndPoint(IPAddress.Any, 1100)))
-                    using (new UdpClient(new IPEndPoint(IPAddress.Any, 1101)))
-                    {
-                        return;
-                    }
-                }
-                catch (SocketException) when (clock.Elapsed.TotalSeconds < 60)
-                {
-                    Thread.Sleep(500);
-                }
-            }
         }
     }
 }
