@@ -29,8 +29,8 @@ public class NetworkGameBroadcaster : MonoBehaviour
     
     /// <summary>
     /// Announces the game every BroadcastInterval seconds, after a 1 s delay, to the broadcast
-    /// address (or the setting BroadcastAddress) on BroadcastPort; the advertised server address is the first address DNS returns for
-    /// this host.
+    /// address (or the setting BroadcastAddress) on BroadcastPort; the advertised server address is
+    /// the first address DNS returns for this host.
     /// </summary>
     private void broadcast()
     {

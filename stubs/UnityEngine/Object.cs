@@ -170,7 +170,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = field.IsPublic || field.IsDefined(typeof(SerializeField), false);
-                    if (field.IsNotSerialized || (!engineType && !serialized) || field.Name == "m_gameObject")
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false) || (!engineType && !serialized) || field.Name == "m_gameObject")
                     {
                         continue;
                     }

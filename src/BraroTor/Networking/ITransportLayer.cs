@@ -14,8 +14,6 @@ namespace BraroTor.Networking
 
         byte[] Receive(ref IPEndPoint endpoint);
 
-        byte[] Receive();
-
         int Send(byte[] data);
 
         int SendTo(byte[] data, IPEndPoint endpoint);
