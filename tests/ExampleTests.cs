@@ -7,7 +7,8 @@ namespace Tests
         [Fact]
         public void MainMenuShowsThenHostingOpensTheGameWithTheHostsShip()
         {
-            using (var run = new ExampleRun())
+            // The host keeps its announcements on this machine.
+            using (var run = new ExampleRun("BroadcastAddress=127.0.0.1\n"))
             {
                 string menu = run.Show();
                 Assert.Contains("HostGameButtonText: HostGameButton", menu);
