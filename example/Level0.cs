@@ -47,15 +47,15 @@ namespace Example
 
             GameObject hostPanel = Panel("HostGamePanel", ui);
             Layout.Text("HostGameTitle", hostPanel, "Host a game");
-            Layout.Input("HostNameInputField", hostPanel).onEndEdit.AddListener(menu.OnNameChange);
-            Layout.Input("GameNameInputField", hostPanel).onEndEdit.AddListener(menu.OnGameNameChange);
+            Layout.Input("HostNameInputField", hostPanel).onValueChanged.AddListener(menu.OnNameChange);
+            Layout.Input("GameNameInputField", hostPanel).onValueChanged.AddListener(menu.OnGameNameChange);
             Layout.Input("HostPasswordInputField", hostPanel).onEndEdit.AddListener(menu.OnPasswordChange);
             Layout.Button("HostButton", hostPanel, menu.OnHostGameButtonClick);
             Layout.Button("HostCloseButton", hostPanel, menu.ToggleHostGamePanel);
 
             GameObject serverPanel = Panel("ServerMenuPanel", ui);
             Layout.Text("ServerMenuTitle", serverPanel, "Join a game");
-            Layout.Input("PlayerNameInputField", serverPanel).onEndEdit.AddListener(menu.OnNameChange);
+            Layout.Input("PlayerNameInputField", serverPanel).onValueChanged.AddListener(menu.OnNameChange);
             InputField address = Layout.Input("IpInputField", serverPanel);
             address.text = menu.ServerAddress;
             address.onEndEdit.AddListener(menu.OnIpChange);

@@ -86,8 +86,14 @@ namespace Example
             zoom.minZoomLevel = 4f;
             zoom.maxZoomLevel = 9f;
             camera.AddComponent<MoveByDragMouse>();
-            // CameraDrive requires the Animator.
+            // CameraDrive requires the Animator. Its drive lasts 5 s and ends with OnEndCameraDrive.
             camera.AddComponent<CameraDrive>().CameraDriveState = "CameraDrive";
+            camera.GetComponent<Animator>().States["CameraDrive"] = new AnimationClip
+            {
+                name = "CameraDrive",
+                length = 5f,
+                events = new[] { new AnimationEvent { functionName = "OnEndCameraDrive", time = 5f } }
+            };
 
             GameObject background = Layout.Object("Background", camera);
             background.transform.localPosition = new Vector3(0f, 0f, 100f);

@@ -56,7 +56,7 @@ public class MoveByDragMouse : MonoBehaviour {
 	    // Holding the middle button drifts toward the cursor, faster the farther away it is.
 	    if (Enabled && Input.GetMouseButton(2)) {
             var delta = MouseWorldPosition - Position;
-	        transform.Translate(delta * Time.deltaTime * speedMultiplier);
+	        transform.Translate(delta * Time.deltaTime * speedMultiplier, Space.World);
 	    }
 
     }

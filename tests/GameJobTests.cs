@@ -405,14 +405,17 @@ namespace Tests
             game.Run(1.0 / 60);
             Engine.Device("axis Mouse ScrollWheel 0");
 
-            // Drag mode: the middle button drifts the camera toward the pointer, which it no longer follows.
+            // Drag mode: the middle button drifts the rolled camera toward the pointer, which it no
+            // longer follows.
             Vector2 before = camera.transform.position;
+            Vector2 pointer = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             Engine.Device("key Tab");
             Engine.Device("mousebutton 2 1");
             game.Run(0.3);
             Engine.Device("mousebutton 2 0");
             Vector2 dragged = camera.transform.position;
             Assert.True(Vector2.Distance(before, dragged) > 10f, "dragged from " + before + " to " + dragged);
+            Assert.True(Vector2.Dot((dragged - before).normalized, (pointer - before).normalized) > 0.9f, "dragged toward " + pointer + ": " + dragged);
             game.Run(0.2);
             Assert.Equal(dragged, (Vector2)camera.transform.position);
             Engine.Device("key Tab");
@@ -422,9 +425,7 @@ namespace Tests
             Assert.Null(GameObject.Find("UI Hud"));
             Assert.Equal("CameraDrive", camera.GetComponent<Animator>().CurrentState);
             // The drive's animation ends it.
-            camera.GetComponent<CameraDrive>().OnEndCameraDrive();
-            game.Run(0.1);
-            Assert.NotNull(GameObject.Find("UI Hud"));
+            game.RunUntil(() => GameObject.Find("UI Hud") != null, "the end of the drive", 10);
             Assert.True(camera.GetComponent<LogZoom>().enabled);
             // Back where gravity points down the screen, as the other tests expect.
             HostedGame.Place(game.Ship, new Vector2(0f, 1000f), 0f);
@@ -461,6 +462,7 @@ namespace Tests
             Func<string, AudioSource[]> sources = clip => HostedGame.All<AudioSource>().Where(s => s.clip != null && s.clip.name == clip).ToArray();
             AudioSource ambience = sources("spaceAmbience").Single();
             Assert.True(ambience.isPlaying && ambience.loop);
+            Assert.True(Camera.main.GetComponent<AudioSource>().isPlaying, "the music");
             Assert.Equal("Ambience", ambience.transform.parent.name);
 
             setSoundVolume("0.5");

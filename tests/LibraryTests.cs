@@ -45,6 +45,16 @@ namespace Tests
         }
     }
 
+    public class PacketTests
+    {
+        // A join read back gives its name, an empty one too (the last string of a blob).
+        [Fact]
+        public void AnEmptyNameIsReadBackFromAJoin()
+        {
+            Assert.Equal(string.Empty, new SyncJoin(new BinaryBlob(new SyncJoin("").Payload.Buffer)).PlayerName);
+        }
+    }
+
     public class TransportTests
     {
         private static TransportPacket receive(TransportConnection connection)

@@ -16,7 +16,8 @@ namespace Tests
 
         // Job 5: the volume bars and toggles, Apply saves them to config.ini; the next start sets the
         // bars from the saved volumes (a toggle off and on takes its volume back from its bar, so the
-        // second Apply writes the saved volumes again, not the bars' defaults 1, 0.5 and 1).
+        // second Apply writes the saved volumes again, not the bars' defaults 1, 0.5 and 1); a bar
+        // whose toggle is off cannot be set.
         [Fact]
         public void OptionsApplySavesTheVolumesAndTheNextStartAppliesThem()
         {
@@ -37,7 +38,7 @@ namespace Tests
                 run.Show();
                 File.Delete(config);
                 run.Send("click OptionsButton",
-                    "set MasterToggle false", "set MasterToggle true",
+                    "set MasterToggle false", "set MasterScrollbar 0.3", "set MasterToggle true",
                     "set MusicToggle false", "set MusicToggle true",
                     "set SoundsToggle false", "set SoundsToggle true",
                     "click OptionsApplyButton");

@@ -12,12 +12,17 @@ namespace Tests
         private const string Config = "BroadcastAddress=127.0.0.1\n";
         private const string ClientConfig = Config + "Host=127.0.0.1\nPlayerName=Bob\n";
 
-        // Job 1: name and game name in the menu, Host: the host's ship spawns at a spawn point and a
-        // finder on the machine lists the announced game with its player count.
+        // Job 1: the host panel fills in the saved name and game name, Host: the host's ship spawns
+        // at a spawn point and a finder on the machine lists the announced game with its player count.
         [Fact]
         public void HostingSpawnsTheHostsShipAndAnnouncesTheGame()
         {
-            using (ExampleRun host = Host("AliceGame"))
+            using (ExampleRun host = ExampleRun.Hosting(() =>
+            {
+                var run = new ExampleRun(Config + "PlayerName=Alice\nGameName=AliceGame\n");
+                run.Send("click HostGameButton", "click HostButton");
+                return run;
+            }))
             using (var finder = new ExampleRun(Config))
             {
                 host.ShowUntil("^VelocityText\\(Clone\\): Velocity");
@@ -32,15 +37,16 @@ namespace Tests
             }
         }
 
-        // Job 3: a client joins by the typed address; it spawns both ships, learns its own one and
-        // gets both names through the string table; the host spawns the client's ship.
+        // Job 3: a client joins by the typed address under its saved name; it spawns both ships,
+        // learns its own one and gets both names through the string table; the host spawns the
+        // client's ship.
         [Fact]
         public void JoiningByAddressShowsBothShipsAndNamesOnBothSides()
         {
             using (ExampleRun host = Host("AliceGame"))
-            using (var client = new ExampleRun(Config))
+            using (var client = new ExampleRun(Config + "PlayerName=Bob\n"))
             {
-                client.Send("click FindGamesButton", "type PlayerNameInputField Bob", "type IpInputField 127.0.0.1", "click JoinButton");
+                client.Send("click FindGamesButton", "type IpInputField 127.0.0.1", "click JoinButton");
                 client.WaitForLog("Camera synced with player \\d+");
                 int own = int.Parse(Regex.Match(client.Log, "Camera synced with player (\\d+)").Groups[1].Value);
                 int hosts = int.Parse(Regex.Match(host.Log, "Camera synced with player (\\d+)").Groups[1].Value);

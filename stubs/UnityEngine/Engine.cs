@@ -166,6 +166,10 @@ namespace UnityEngine
                         Call(component, "OnEnable", null);
                     }
                 }
+                else
+                {
+                    Call(component, "Awake", null);
+                }
             }
             foreach (Transform child in gameObject.transform.m_children.ToArray())
             {
@@ -422,6 +426,10 @@ namespace UnityEngine
                     Call(invoke.m_target, invoke.m_method, null);
                 }
             }
+            foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+            {
+                animator.Advance(dt);
+            }
             callAll("LateUpdate", false);
             callAll("OnGUI", false);
             Input.EndFrame();
@@ -511,31 +519,41 @@ namespace UnityEngine
                         Input.SetMouseButton(int.Parse(words[1]), words[2].Trim() == "1");
                         break;
                     case "click":
-                        find<Button>(rest).onClick.Invoke();
+                        Button button = find<Button>(rest);
+                        if (button.interactable)
+                        {
+                            button.onClick.Invoke();
+                        }
                         break;
                     case "type":
                         InputField field = find<InputField>(words[1]);
                         string text = words.Length > 2 ? words[2] : "";
                         if (field.interactable)
                         {
+                            if (field.text == text)
+                            {
+                                field.onValueChanged.Invoke(text);
+                            }
                             field.text = text;
-                            field.onValueChanged.Invoke(text);
                             field.onEndEdit.Invoke(text);
                         }
                         break;
                     case "set":
                         GameObject target = GameObject.Find(words[1]);
                         Scrollbar scrollbar = target == null ? null : target.GetComponent<Scrollbar>();
-                        if (scrollbar != null)
+                        if (scrollbar != null && scrollbar.interactable)
                         {
                             scrollbar.value = parse(words[2]);
                             scrollbar.onValueChanged.Invoke(scrollbar.value);
                         }
-                        else
+                        else if (scrollbar == null)
                         {
                             Toggle toggle = find<Toggle>(words[1]);
-                            toggle.isOn = bool.Parse(words[2]);
-                            toggle.onValueChanged.Invoke(toggle.isOn);
+                            if (toggle.interactable)
+                            {
+                                toggle.isOn = bool.Parse(words[2]);
+                                toggle.onValueChanged.Invoke(toggle.isOn);
+                            }
                         }
                         break;
                     case "show":

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: sprites, fonts, renderers, particles, sound and animation, as state only.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -56,9 +57,11 @@ namespace UnityEngine
     }
 
     // Plays nothing: a play only records that the source is playing until its clip's length has passed.
+    // With playOnAwake, an enabled source with a clip plays when its object awakes.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
+        public bool playOnAwake = true;
         public float volume = 1f;
         public bool loop;
         public float spatialBlend;
@@ -74,6 +77,14 @@ namespace UnityEngine
             get { return m_playing && clip != null && (loop || Time.time - m_startTime < clip.length); }
         }
 
+        private void Awake()
+        {
+            if (playOnAwake && enabled && clip != null)
+            {
+                Play();
+            }
+        }
+
         public void Play()
         {
             m_playing = true;
@@ -86,14 +97,52 @@ namespace UnityEngine
         }
     }
 
-    // Animates nothing: Play records the state that was asked for.
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float time;
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length = 1f;
+        public AnimationEvent[] events = new AnimationEvent[0];
+    }
+
+    // Animates nothing: Play records the state that was asked for, and while the animator is on,
+    // the state's clip runs for its length and sends its events as messages to the object.
     public class Animator : Behaviour
     {
+        // The clip of each state, by state name, as the animator controller holds them.
+        public Dictionary<string, AnimationClip> States = new Dictionary<string, AnimationClip>();
+
+        [NonSerialized] private float m_stateTime;
+
         public string CurrentState { get; private set; }
 
         public void Play(string stateName)
         {
             CurrentState = stateName;
+            m_stateTime = 0f;
+        }
+
+        internal void Advance(float dt)
+        {
+            AnimationClip clip;
+            if (!isActiveAndEnabled || CurrentState == null || !States.TryGetValue(CurrentState, out clip)
+                || m_stateTime > clip.length)
+            {
+                return;
+            }
+            float before = m_stateTime;
+            m_stateTime += dt;
+            foreach (AnimationEvent animationEvent in clip.events)
+            {
+                if (animationEvent.time >= before && animationEvent.time < m_stateTime)
+                {
+                    gameObject.SendMessage(animationEvent.functionName);
+                }
+            }
         }
     }
 

@@ -64,7 +64,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    // Setting text from code raises no event; the device line "type" raises onValueChanged and onEndEdit.
+    // Setting text, from code too, raises onValueChanged when it changes; the device line "type" also raises onEndEdit.
     public class InputField : Selectable
     {
         public class OnChangeEvent : UnityEvent<string>
@@ -75,9 +75,23 @@ namespace UnityEngine.UI
         {
         }
 
-        public string text = "";
+        private string m_text = "";
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
+
+        public string text
+        {
+            get { return m_text; }
+            set
+            {
+                string text = value ?? "";
+                if (text != m_text)
+                {
+                    m_text = text;
+                    onValueChanged.Invoke(text);
+                }
+            }
+        }
     }
 
     public class Scrollbar : Selectable

@@ -320,7 +320,7 @@ namespace BraroTor.Networking
                 m_blob.m_memoryStream.Position = pos;
                 while (true)
                 {
-                    if (m_blob.m_memoryStream.Position + 1 == m_blob.m_memoryStream.Length)
+                    if (m_blob.m_memoryStream.Position == m_blob.m_memoryStream.Length)
                         break;
                     try
                     {
