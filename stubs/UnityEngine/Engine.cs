@@ -541,12 +541,15 @@ namespace UnityEngine
                     case "set":
                         GameObject target = GameObject.Find(words[1]);
                         Scrollbar scrollbar = target == null ? null : target.GetComponent<Scrollbar>();
-                        if (scrollbar != null && scrollbar.interactable)
+                        if (scrollbar != null)
                         {
-                            scrollbar.value = parse(words[2]);
-                            scrollbar.onValueChanged.Invoke(scrollbar.value);
+                            if (scrollbar.interactable)
+                            {
+                                scrollbar.value = parse(words[2]);
+                                scrollbar.onValueChanged.Invoke(scrollbar.value);
+                            }
                         }
-                        else if (scrollbar == null)
+                        else
                         {
                             Toggle toggle = find<Toggle>(words[1]);
                             if (toggle.interactable)
