@@ -22,7 +22,7 @@ namespace Tests
             Directory.SetCurrentDirectory(folder);
             try
             {
-                File.WriteAllLines(AppValues.APP_VALUES_CONFIG_FILE, new[] { "# comment", "Volume=0.5" });
+                File.WriteAllLines(AppValues.APP_VALUES_CONFIG_FILE, new[] { "# comment", "Volume=0.5", "GamePass=saved" });
                 AppValues.LoadValues();
                 Assert.Equal("0.5", AppValues.GetValue("Volume"));
                 Assert.Equal(string.Empty, AppValues.GetValue("Missing"));
@@ -102,23 +102,64 @@ namespace Tests
             }
         }
 
+        // A datagram whose declared payload size is beyond its bytes, or negative, is refused.
+        [Fact]
+        public void ADatagramShorterThanItsDeclaredPayloadIsRefused()
+        {
+            var server = new UdpTransportBroadcaster(31104);
+            var serverConnection = new TransportConnection(server);
+            try
+            {
+                using (var sender = new System.Net.Sockets.UdpClient())
+                {
+                    foreach (int size in new[] { 1000000, -1 })
+                    {
+                        byte[] datagram = BitConverter.GetBytes(1).Concat(BitConverter.GetBytes(size)).Concat(new byte[] { 1, 2 }).ToArray();
+                        sender.Send(datagram, datagram.Length, new IPEndPoint(IPAddress.Loopback, 31104));
+                        Assert.Throws<InvalidDataException>(() => receive(serverConnection));
+                    }
+                }
+            }
+            finally
+            {
+                serverConnection.Close();
+            }
+        }
+
+        // Packets sent back to back arrive one by one; the server answers each at its sender, and
+        // drops a client whose connection is gone.
         [Fact]
         public void EveryPacketTypeCrossesTcpBothWays()
         {
             var server = new TcpTransportBroadcaster(31102);
             var serverConnection = new TransportConnection(server);
             var clientConnection = new TransportConnection(new TcpConnectionLayer(new IPEndPoint(IPAddress.Loopback, 31102)));
+            IPEndPoint dropped = null;
+            server.OnDropConnection += endpoint => dropped = endpoint;
+            var types = (TransportPacketType[])Enum.GetValues(typeof(TransportPacketType));
             try
             {
-                foreach (TransportPacketType type in Enum.GetValues(typeof(TransportPacketType)))
+                foreach (TransportPacketType type in types)
+                {
+                    clientConnection.SendPacket(new TransportPacket(type, new byte[] { 9, (byte)type, 0, 7 }));
+                }
+                foreach (TransportPacketType type in types)
                 {
                     byte[] payload = { 9, (byte)type, 0, 7 };
-                    clientConnection.SendPacket(new TransportPacket(type, payload));
-                    assertSame(type, payload, receive(serverConnection));
+                    TransportPacket received = receive(serverConnection);
+                    assertSame(type, payload, received);
 
-                    serverConnection.SendPacket(new TransportPacket(type, payload.Reverse().ToArray()));
+                    serverConnection.SendPacket(new TransportPacket(type, payload.Reverse().ToArray()) { ClientEndpoint = received.ClientEndpoint });
                     assertSame(type, payload.Reverse().ToArray(), receive(clientConnection));
                 }
+
+                clientConnection.Close();
+                for (int i = 0; i < 100 && dropped == null; ++i)
+                {
+                    serverConnection.SendPacket(new TransportPacket(TransportPacketType.Sync, new byte[] { 1 }));
+                    Thread.Sleep(10);
+                }
+                Assert.NotNull(dropped);
             }
             finally
             {

@@ -60,7 +60,7 @@ namespace BraroTor
                 {
                     if (!ln.Trim().StartsWith("#") && ln.Contains("="))
                     {
-                        string[] s = ln.Split('=');
+                        string[] s = ln.Split('=', 2);
                         AppValues.SetValue(s[0], s[1]);
                     }
                 }
@@ -107,7 +107,7 @@ namespace BraroTor
             }
             if (m_values.ContainsKey(name))
             {
-                m_values[name].Value = nvalue;
+                m_values[name] = new AppValue(name, nvalue, persistent);
             }
             else
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading;
 
 using BraroTor.Threading;
@@ -24,7 +25,7 @@ namespace BraroTor.Networking
         private static bool m_running = false;
         private static Watch m_indexWatch;
         private static Watch m_serverResponseWatch;
-        private static Queue<TransportPacket> m_scheduledPackets = new Queue<TransportPacket>();
+        private static ConcurrentQueue<TransportPacket> m_scheduledPackets = new ConcurrentQueue<TransportPacket>();
 
         public static long Interval
         {
@@ -327,9 +328,10 @@ namespace BraroTor.Networking
 
         private static void commonSend()
         {
-            while (m_scheduledPackets.Count > 0)
+            TransportPacket packet;
+            while (m_scheduledPackets.TryDequeue(out packet))
             {
-                m_transportConnection.SendPacket(m_scheduledPackets.Dequeue());
+                m_transportConnection.SendPacket(packet);
             }
         }
         #endregion

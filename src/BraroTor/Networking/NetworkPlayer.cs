@@ -122,7 +122,7 @@ namespace BraroTor.Networking
 
         public bool GetButton(AxisCode code)
         {
-            return GetAxis(code) > 1;
+            return GetAxis(code) > 0;
         }
     }
 }

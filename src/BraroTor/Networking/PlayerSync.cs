@@ -43,6 +43,8 @@ namespace BraroTor.Networking
                 m_myPlayer = value;
                 if (m_myPlayer != tLastPlayer)
                 {
+                    if(tLastPlayer != null)
+                        tLastPlayer.OnDestroyedEvent -= onDestroy;
                     if(m_myPlayer != null)
                         m_myPlayer.OnDestroyedEvent += onDestroy;
                     InvokePlayerSyncEvent(value);

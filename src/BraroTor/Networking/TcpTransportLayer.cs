@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
@@ -111,7 +112,7 @@ namespace BraroTor.Networking
                 }
                 catch
                 {
-                    m_connections.Remove(client.Endpoint);
+                    dropConnection(client.Endpoint);
                     --i;
                 }
             }
@@ -122,13 +123,29 @@ namespace BraroTor.Networking
          * SendTo
          * 
          * Sends payload to a singular client based on the provided end point. If a client of the queried end point is not
-         * found, nothing is sent.
+         * found, nothing is sent; if the send fails, the client is dropped.
          */
         public int SendTo(byte[] data, IPEndPoint endpoint)
         {
             if (m_connections.ContainsKey(endpoint))
-                return m_connections[endpoint].Send(data);
+            {
+                try
+                {
+                    return m_connections[endpoint].Send(data);
+                }
+                catch
+                {
+                    dropConnection(endpoint);
+                }
+            }
             return 0;
+        }
+
+        private void dropConnection(IPEndPoint endpoint)
+        {
+            m_connections.Remove(endpoint);
+            if (OnDropConnection != null)
+                OnDropConnection(endpoint);
         }
 
         /*
@@ -179,17 +196,28 @@ namespace BraroTor.Networking
             }
         }
 
+        /*
+         * GetInputSize
+         * 
+         * The size of the first packet in the stream, once the whole of it has arrived: its header (type and payload
+         * size, as TransportConnection writes them) and its payload.
+         */
         public virtual int GetInputSize()
         {
-            return m_client.Available;
+            byte[] header = new byte[8];
+            if (m_client.Available < header.Length)
+                return 0;
+            m_client.Receive(header, SocketFlags.Peek);
+            int size = header.Length + BitConverter.ToInt32(header, 4);
+            return m_client.Available >= size ? size : 0;
         }
 
         public virtual byte[] Receive(ref IPEndPoint endpoint) 
-        { return Receive(); }
+        { endpoint = Endpoint; return Receive(); }
 
         public virtual byte[] Receive()
         {
-            byte[] buffer = new byte[m_client.Available];
+            byte[] buffer = new byte[GetInputSize()];
             m_client.Receive(buffer);
             return buffer;
         }
@@ -206,8 +234,10 @@ namespace BraroTor.Networking
                 return m_client.Send(data);
             }
             catch {
-                if (m_endpoint != null) 
-                  m_client.BeginConnect(m_endpoint, null, null).AsyncWaitHandle.WaitOne();
+                // A client of the broadcaster that fails is dropped there.
+                if (m_endpoint == null)
+                  throw;
+                m_client.BeginConnect(m_endpoint, null, null).AsyncWaitHandle.WaitOne();
                 
                 return 0;
             }

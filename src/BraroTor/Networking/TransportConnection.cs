@@ -70,11 +70,14 @@ namespace BraroTor.Networking
             int typeCode = reader.ReadInt32();
             int payloadSize = reader.ReadInt32();
 
-            byte[] payload = reader.ReadBytes(payloadSize);
+            // A declared size that is negative or beyond the datagram reads only what is there, and
+            // the packet is refused below.
+            byte[] payload = reader.ReadBytes((int)Math.Min((uint)payloadSize, reader.BaseStream.Length - reader.BaseStream.Position));
 
             if (payload.Length != payloadSize)
             {
-                UnityEngine.Debug.LogError("payload.length != payloadSize: Networking broken.");
+                reader.Close();
+                throw new InvalidDataException("payload.length != payloadSize: Networking broken.");
             }
 
             reader.Close();
