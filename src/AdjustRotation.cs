@@ -34,7 +34,7 @@ public class AdjustRotation : MonoBehaviour
                 if (m_movingObject == null)
                 {
                     behavior = gameObject.GetComponentInChildren<NetworkGameObject>();
-                    m_movingObject = behavior.GetNetworkObject<NetworkMovingObject>();
+                    m_movingObject = behavior != null ? behavior.GetNetworkObject<NetworkMovingObject>() : null;
                 }
             }
         }
@@ -72,7 +72,7 @@ public class AdjustRotation : MonoBehaviour
 
         if (!Instant)
         {
-            maxDegree = 10 * Time.fixedDeltaTime * RotateSpeed;
+            maxDegree = 10 * Time.deltaTime * RotateSpeed;
         }
 
         transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, maxDegree);

@@ -61,7 +61,7 @@ public class AtmosphereDrag : MonoBehaviour {
     private float GetDrag(Vector3 targetposition)
     {
         float distance = Mathf.Max((targetposition - gameObject.transform.position).magnitude, minRadius);
-        float targetDrag = (1.0f - ((distance - minRadius) / m_maxRadius)) * InAtmosphereDrag + OutAtmosphereDrag;
+        float targetDrag = (1.0f - ((distance - minRadius) / (m_maxRadius - minRadius))) * InAtmosphereDrag + OutAtmosphereDrag;
         return targetDrag;
     }
 }

@@ -134,10 +134,10 @@ public class Chat : TextArea {
 				OnSubmitTextEvent(this, " "+TextInput.text);
 			}
 			TextInput.text= string.Empty;
-			m_isFocused= false;
 			EventSystem.current.SetSelectedGameObject(null);
 		}
 		
+		m_isFocused= false;
 		m_submitted= true;
 		TextInput.interactable= false;
 		LocalInput.IgnoreInput= false;

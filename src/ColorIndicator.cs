@@ -56,8 +56,6 @@ public class ColorIndicator : MonoBehaviour {
 
     private void OnDestroy()
     {
-        // Destroying any indicator empties the list for all of them. Only indicators that run
-        // Start again are re-added.
-        IndicatorList.Clear();
+        IndicatorList.Remove(this);
     }
 }

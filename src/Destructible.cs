@@ -51,8 +51,9 @@ public class Destructible : DamageReceiver {
 		base.ReceiveDamage(damage);
 		
 		m_hullDamage+= damage.Value;
-		if (HullCondition<=0 && !m_destroyed && OnDestroyedByDamageEvent!= null && NetworkObject.IsServer) {
-			OnDestroyedByDamageEvent(this);
+		if (HullCondition<=0 && !m_destroyed && NetworkObject.IsServer) {
+			if (OnDestroyedByDamageEvent!= null)
+				OnDestroyedByDamageEvent(this);
 			m_destroyed= true;
 		}
 		

@@ -12,6 +12,10 @@ public class DynamicStringContainer : MonoBehaviour {
         m_instanceList.Add(this);
 	}
 
+    void OnDestroy() {
+        m_instanceList.Remove(this);
+    }
+
     private static List<DynamicStringContainer> m_instanceList = new List<DynamicStringContainer>();
 
     public static List<DynamicStringContainer> InstanceList

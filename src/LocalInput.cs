@@ -67,8 +67,7 @@ public class LocalInput : MonoBehaviour
     {
         get
         {
-            // Compares with m_lastAxis, which UpdateInput never assigns, so any non-zero input
-            // reports out of sync.
+            // Compares with m_lastAxis, the input last sent.
             BraroTor.Networking.NetworkAxis[] curInput = GetAxisState();
             if (curInput.Length != m_lastAxis.Length)
                 return true;
@@ -189,6 +188,7 @@ public class LocalInput : MonoBehaviour
                 NetworkInput nInput = new NetworkInput();
                 nInput.MousePosition = MousePostion;
                 nInput.Axis = GetAxisState();
+                m_lastAxis = nInput.Axis;
                 NetworkLoop.SchedulePacket(nInput);
                 m_lastPos = MousePostion;
             }

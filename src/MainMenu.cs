@@ -207,8 +207,13 @@ public class MainMenu : MonoBehaviour
 
     public void FindFirst(string playername)
     {
-        // Throws if no game has been found yet; FoundGames must be non-empty.
-        m_selectedGame = m_gameFinder.FoundGames[0];
+        // Until a game is found there is none to join.
+        NetworkGame[] games = m_gameFinder.FoundGames;
+        if (games.Length == 0)
+        {
+            return;
+        }
+        m_selectedGame = games[0];
         ServerAddress = m_selectedGame.GameAddress;
         JoinGame(ServerAddress, PlayerName);
     }
@@ -235,8 +240,8 @@ public class MainMenu : MonoBehaviour
 
     public void OnPasswordChange(string value)
     {
-        // Ignores empty input, so a password once typed cannot be cleared through this handler.
-        if (value != null && value != string.Empty)
+        // Empty input clears the password.
+        if (value != null)
         {
             Password = value;
             UnityEngine.Debug.Log("Password set");
@@ -309,9 +314,7 @@ public class MainMenu : MonoBehaviour
                     textName.text = games[i].GameName;
 
                     t.GetComponentsInChildren<Text>()[1].text = games[i].GamePlayerCount + " Player(s)";
-                    // Indexed into FoundGames again rather than games, so it relies on both giving
-                    // the same order.
-                    t.GetComponent<ServerGame>().Game = m_gameFinder.FoundGames[i];
+                    t.GetComponent<ServerGame>().Game = games[i];
 
                     if (!games[i].IsGamePasswordProtected)
                     {

@@ -29,19 +29,32 @@ public class NetworkGameBroadcaster : MonoBehaviour
     
     /// <summary>
     /// Announces the game every BroadcastInterval seconds, after a 1 s delay, to the broadcast
-    /// address (or the setting BroadcastAddress) on BroadcastPort; the advertised server address is
-    /// the first address DNS returns for this host.
+    /// address (or the setting BroadcastAddress) on BroadcastPort, with the server address.
     /// </summary>
     private void broadcast()
     {
         NetworkLoop.SchedulePacket(new SyncHello(ServerName)
         {
             ClientEndpoint = new IPEndPoint(broadcastAddress(), BroadcastPort),
-            ServerEndpoint = new IPEndPoint(Dns.GetHostAddresses(Dns.GetHostName())[0], 1100),
+            ServerEndpoint = new IPEndPoint(serverAddress(), 1100),
             PlayerCount = Player.PlayerCount,
             IsPasswordProtected=m_isPasswordProtected
         });
         return;
+    }
+
+    /// <summary>
+    /// The address that this host sends its announcements from, where their receivers reach it: an
+    /// IPv4 address, as the announcement holds four bytes for it. Connecting the socket sends nothing.
+    /// </summary>
+    private IPAddress serverAddress()
+    {
+        using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+        {
+            socket.EnableBroadcast = true;
+            socket.Connect(broadcastAddress(), BroadcastPort);
+            return ((IPEndPoint)socket.LocalEndPoint).Address;
+        }
     }
 
     /// <summary>

@@ -103,14 +103,17 @@ public class NetworkGameFinder
                     if (syncPacket.SyncType == SyncPacketType.HelloSync)
                     {
                         SyncHello hello = new SyncHello(packet.Payload);
-                        if (m_foundGames.ContainsKey(hello.ServerEndpoint))
+                        lock (m_foundGames)
                         {
-                            m_foundGames[hello.ServerEndpoint] = new NetworkGame(hello);
+                            if (m_foundGames.ContainsKey(hello.ServerEndpoint))
+                            {
+                                m_foundGames[hello.ServerEndpoint] = new NetworkGame(hello);
+                            }
+                            else
+                            {
+                                m_foundGames.Add(hello.ServerEndpoint, new NetworkGame(hello));
+                            }
                         }
-                        else
-                        {
-                            m_foundGames.Add(hello.ServerEndpoint, new NetworkGame(hello));
-                        }                        
                     }
                 }
             }
@@ -124,7 +127,10 @@ public class NetworkGameFinder
             {
                 if (game.IsOld)
                 {
-                    m_foundGames.Remove(game.BroadcastEndpoint);
+                    lock (m_foundGames)
+                    {
+                        m_foundGames.Remove(game.BroadcastEndpoint);
+                    }
                 }           
             }
         }
@@ -177,7 +183,10 @@ public class NetworkGameFinder
     {
         get
         {
-            return m_foundGames.Values.ToArray();
+            lock (m_foundGames)
+            {
+                return m_foundGames.Values.ToArray();
+            }
         }
     }
 }

@@ -228,12 +228,15 @@ public class NetworkGameObject : MonoBehaviour
     }
     
     /// <summary>
-    /// Starts from green, so an unparsable string gives green.
+    /// An unparsable string gives green.
     /// </summary>
     public static Color32 ParseColor(String colorString)
     {
-        Color color = Color.green;
-        Color.TryParseHexString(colorString, out color);
+        Color color;
+        if (!Color.TryParseHexString(colorString, out color))
+        {
+            color = Color.green;
+        }
         return (Color32)color;
     }
 

@@ -19,6 +19,9 @@ public class PhysicsRotateTowards :  ControllerAddon{
 
 	private bool m_useMouseTarget;
 
+	private bool m_toggledMlook;
+	private bool m_toggleMlookHeld;
+
 	private float m_angle;
 	private float m_torqueToStop;
 
@@ -85,7 +88,7 @@ public class PhysicsRotateTowards :  ControllerAddon{
 			// old target point.
 			m_targetPoint = controller.Controller.GetMousePosition ();
 		}
-		if (controller.Controller.GetAxis (AxisCode.Mlook) > 0) {
+		if (controller.Controller.GetAxis (AxisCode.Mlook) > 0 || m_toggledMlook) {
 
 			Debug.Log ("mouse look activated");
 
@@ -96,12 +99,12 @@ public class PhysicsRotateTowards :  ControllerAddon{
 			HasTarget = false;
 		}
                 
-		// Reads local input on the server, and the axis check above overrides the toggle on the
-		// next update.
-		if (Input.GetButtonDown ("ToggleMlook")) {
-			m_useMouseTarget = !m_useMouseTarget;
-			HasTarget = !HasTarget;
+		// The toggle is the player's own input; a press turns mouse look on until the next press.
+		bool toggleMlook = controller.Controller.GetAxis (AxisCode.ToggleMlook) > 0;
+		if (toggleMlook && !m_toggleMlookHeld) {
+			m_toggledMlook = !m_toggledMlook;
 		}
+		m_toggleMlookHeld = toggleMlook;
 	}
 
 	//Physics
@@ -124,8 +127,8 @@ public class PhysicsRotateTowards :  ControllerAddon{
 
 	void stop(GameEntityController controller, float multiplier = 1)
 	{
-			// The braking impulse is capped at Torque and scaled by the fixed step.
-			controller.RigidBody.AddTorque (Mathf.Min (m_torqueToStop * multiplier, Torque) * Time.fixedDeltaTime, ForceMode2D.Impulse);
+			// The braking impulse is capped at Torque either way and scaled by the fixed step.
+			controller.RigidBody.AddTorque (Mathf.Clamp (m_torqueToStop * multiplier, -Torque, Torque) * Time.fixedDeltaTime, ForceMode2D.Impulse);
 	}
 
 	void turnTowards(GameEntityController controller, Vector2 targetDir) 
@@ -148,9 +151,9 @@ public class PhysicsRotateTowards :  ControllerAddon{
 		{
 			stop (controller, 0.4f);
 		} else if (m_angle > m_brakeStartAngle && 
-		           m_direction > 0? 
+		           (m_direction > 0? 
 		           controller.RigidBody.angularVelocity < MaxAngularVelocity * m_direction:
-		           controller.RigidBody.angularVelocity > MaxAngularVelocity * m_direction)
+		           controller.RigidBody.angularVelocity > MaxAngularVelocity * m_direction))
 		{
 			// Torque grows with angle and inertia and is capped at RotationTorque; the power of 1
 			// leaves the ratio unchanged.

@@ -92,14 +92,19 @@ class RotateToGravity : MonoBehaviour {
     Vector2 findHighestGravity() {
         var forceList = m_gravityRegistry.GetGravitySources();
         var rotationDir = Vector2.zero;
+        var highestGravity = 0f;
         var vel = Target.GetComponent<Rigidbody2D>().velocity;
         foreach (var force in forceList) {
             var relPos = force.transform.position - m_target.transform.position;
             var normRelPos = relPos.normalized;
 
-            // Each source overwrites the direction, so the last source returned decides it. The
-            // result is the unit vector toward that source.
-            rotationDir = normRelPos;
+            // A source pulls with its force over the square of its distance; the strongest pull
+            // decides the direction, the unit vector toward that source.
+            var gravity = Mathf.Abs(force.forceMagnitude) / relPos.sqrMagnitude;
+            if (gravity >= highestGravity) {
+                highestGravity = gravity;
+                rotationDir = normRelPos;
+            }
         }
         return rotationDir;
     }

@@ -56,7 +56,12 @@ public class ServerMenu : MonoBehaviour {
 	}
 
 	public void OnFindFirstButtonClick () {
-		NetworkGameObject.InitAllClient(m_gameFinder.FoundGames[0].GameAddress);
+		// Until a game is found there is none to join.
+		NetworkGame[] games = m_gameFinder.FoundGames;
+		if (games.Length == 0) {
+			return;
+		}
+		NetworkGameObject.InitAllClient(games[0].GameAddress);
 		ToggleServerMenu(false);
 		m_gameFinder.Stop();
 	}

@@ -22,8 +22,12 @@ public class SpawnPoint : MonoBehaviour
     }
     void Start ()
     {
-        // The list is static and is never cleared here, so it grows by one entry on every Start.
         m_spawnPoints.Add (this.transform.position);
+    }
+
+    void OnDestroy ()
+    {
+        m_spawnPoints.Remove (this.transform.position);
     }
 
     // Update is called once per frame

@@ -175,9 +175,8 @@ public class StandalonePhysicsTurnToMouse : MonoBehaviour
 
     void stop(float multiplier=1.0f)
     {
-        // Capped at Torque in the positive direction only; a negative braking torque is not
-        // limited by this Min.
-        m_rigidbody.AddTorque(Mathf.Min(m_torqueToStop*multiplier, Torque)*Time.fixedDeltaTime, ForceMode2D.Impulse);
+        // Capped at Torque in either direction.
+        m_rigidbody.AddTorque(Mathf.Clamp(m_torqueToStop*multiplier, -Torque, Torque)*Time.fixedDeltaTime, ForceMode2D.Impulse);
     }
 
     void addStatusText()
@@ -225,7 +224,7 @@ public class StandalonePhysicsTurnToMouse : MonoBehaviour
         }
         else if (
             m_angle > m_brakeStartAngle &&
-            m_direction > 0f ? m_rigidbody.angularVelocity < MaxAngularVelocity*m_direction : m_rigidbody.angularVelocity > MaxAngularVelocity*m_direction )
+            (m_direction > 0f ? m_rigidbody.angularVelocity < MaxAngularVelocity*m_direction : m_rigidbody.angularVelocity > MaxAngularVelocity*m_direction) )
         {
             // Torque grows linearly with remaining angle, reaching full inertia-scaled strength at
             // 45 degrees, capped at RotationTorque.

@@ -61,8 +61,8 @@ public class TextArea : MonoBehaviour {
 			TextField.text+= "\n"+newText.Message;
 			TextField.text= CutString(TextField.text, LineLimit);
 			m_textAdded= true;
+			ResizeTextCanvas(TextField);
 		}
-		ResizeTextCanvas(TextField);
 	}
 	
 	public static string CutString (string txt, int lineCount) {

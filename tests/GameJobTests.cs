@@ -201,6 +201,32 @@ namespace Tests
             Assert.True(shown > 20, "client HUD velocity " + shown);
         }
 
+        // Job 9: a press of ToggleMlook turns the ship toward the mouse until the next press.
+        [Fact]
+        public void ToggleMlookKeepsTheShipTurningTowardTheMouse()
+        {
+            HostedGame.Place(game.Ship, new Vector2(0f, 1000f), 0f);
+            PhysicsRotateTowards turn = game.Ship.GetComponent<PhysicsRotateTowards>();
+            Func<float> error = () => Vector2.Angle(turn.FaceDirection, (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) - turn.MyPosition);
+            Engine.Device("key Space");
+            game.Run(0.1);
+            // The pointer 90 degrees to the left of where the ship faces.
+            Vector3 pointer = Camera.main.WorldToScreenPoint(turn.MyPosition + (Vector2)(Quaternion.Euler(0f, 0f, 90f) * turn.FaceDirection) * 100f);
+            Engine.Device("mouse " + (int)pointer.x + " " + (int)pointer.y);
+            game.Run(0.1);
+            Assert.True(error() > 60f, "the pointer is to the side: " + error());
+            Engine.Device("axis ToggleMlook 1");
+            game.Run(0.1);
+            Engine.Device("axis ToggleMlook 0");
+            game.RunUntil(() => error() < 10f, "the ship to face the pointer", 5, () => error() + " degrees");
+            Engine.Device("axis ToggleMlook 1");
+            game.Run(0.1);
+            Engine.Device("axis ToggleMlook 0");
+            game.Run(0.1);
+            Assert.False(turn.HasTarget);
+            Engine.Device("key Space");
+        }
+
         // Job 9: the server caps the speed of every ship.
         [Fact]
         public void SpeedIsCappedAtMaxVelocity()
@@ -388,10 +414,17 @@ namespace Tests
             Assert.Equal(0f, Vector2.Distance(camera.transform.position, game.Ship.transform.position), 0);
             Engine.Device("key Space");
 
-            // Gravity points down on the screen.
+            // Gravity points down on the screen: the strongest, not the last source the ship met.
+            PointEffector2D moon = new GameObject("Moon").AddComponent<PointEffector2D>();
+            moon.transform.position = new Vector2(1000f, 2000f);
+            moon.forceMagnitude = -20f;
             HostedGame.Place(game.Ship, new Vector2(1000f, 0f), 0f);
+            game.Run(0.1);
+            game.Ship.gameObject.SendMessage("Register", moon);
             game.Run(2);
             Assert.Equal(1f, Vector2.Dot(camera.transform.up, Vector2.right), 1);
+            game.Ship.gameObject.SendMessage("Unregister", moon);
+            UnityEngine.Object.Destroy(moon.gameObject);
 
             float size = Camera.main.orthographicSize;
             Transform background = camera.transform.Find("Background");
@@ -449,7 +482,7 @@ namespace Tests
 
             HostedGame.Place(game.Ship, new Vector2(0f, 450f), 0f);
             game.Run(0.1);
-            Assert.Equal(0.375f, body.drag, 1);
+            Assert.Equal(0.25f, body.drag, 2);
             HostedGame.Place(game.Ship, new Vector2(0f, 1000f), 0f);
             game.Run(0.1);
             Assert.Equal(0f, body.drag);

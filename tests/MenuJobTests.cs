@@ -142,7 +142,7 @@ namespace Tests
         // Job 14: Escape opens the menu (with the host's password) and ignores the ship's input
         // while it is open, Escape closes it; F1 swaps the hints for the help; Options opens and its
         // Apply saves; Main menu stops the network (a new host can bind) and opens level 0; Quit
-        // ends the program.
+        // ends the program; the new game spawns at its own spawn points.
         [Fact]
         public void InGameMenuOpensClosesHelpsSavesReturnsToMainMenuAndQuits()
         {
@@ -178,7 +178,9 @@ namespace Tests
                 run.Send("click MainMenuButton");
                 run.ShowUntil("^MenuTitle: PlanetShock$");
                 run.Send("click HostGameButton", "click HostButton");
-                run.WaitUntil(() => Regex.Matches(run.Log, "Server started").Count == 2, "the second host", 20);
+                run.WaitUntil(() => Regex.Matches(run.Log, "Spawn Point chosen").Count == 2, "the second host's ship", 20);
+                // The second game chooses among its own four spawn points alone.
+                Assert.Equal("4", Regex.Matches(run.Log, @"\(Total (\d+)\)")[1].Groups[1].Value);
                 run.Send("key Escape", "click QuitButton");
                 run.WaitUntil(() => run.HasExited, "the program to end", 10);
                 Assert.DoesNotContain("Exception", run.Log);

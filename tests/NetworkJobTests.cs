@@ -13,14 +13,16 @@ namespace Tests
         private const string ClientConfig = Config + "Host=127.0.0.1\nPlayerName=Bob\n";
 
         // Job 1: the host panel fills in the saved name and game name, Host: the host's ship spawns
-        // at a spawn point and a finder on the machine lists the announced game with its player count.
+        // at a spawn point and a finder on the machine lists the announced game with its player count;
+        // a password typed and deleted again hosts an open game, which a finder hiding protected
+        // games still lists.
         [Fact]
         public void HostingSpawnsTheHostsShipAndAnnouncesTheGame()
         {
             using (ExampleRun host = ExampleRun.Hosting(() =>
             {
                 var run = new ExampleRun(Config + "PlayerName=Alice\nGameName=AliceGame\n");
-                run.Send("click HostGameButton", "click HostButton");
+                run.Send("click HostGameButton", "type HostPasswordInputField oops", "type HostPasswordInputField", "click HostButton");
                 return run;
             }))
             using (var finder = new ExampleRun(Config))
@@ -30,7 +32,7 @@ namespace Tests
                 host.Send("key Tab");
                 host.ShowUntil("^Name: Alice$");
 
-                finder.Send("click FindGamesButton");
+                finder.Send("click FindGamesButton", "set ShowPasswordGamesToggle false");
                 string list = RefreshUntil(finder, "^ServerText\\(Clone\\): AliceGame$");
                 Assert.Contains("PlayerCountText: 1 Player(s)", list);
                 Assert.DoesNotContain("Exception", host.Log + finder.Log);
@@ -188,12 +190,15 @@ namespace Tests
                     using (var first = new ExampleRun(Config + "PlayerName=Carol\n", 2))
                     {
                         first.ShowUntil("^ServerMenuTitle");
+                        // Before a game is found, Join first finds none to join.
+                        first.Send("click FindFirstButton");
                         Thread.Sleep(6500);
                         first.Send("click FindFirstButton");
                         first.WaitForLog("Camera synced with player");
                         host.Send("key Tab");
                         host.ShowUntil("^Name: Bob$(?s:.*)^Name: Carol$");
                         Assert.DoesNotContain("Exception", host.Log + byAddress.Log + first.Log);
+                        Assert.DoesNotContain("Device line", first.Log);
                     }
                 }
             }
