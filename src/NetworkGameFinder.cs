@@ -100,7 +100,7 @@ public class NetworkGameFinder
                 if (packet.TypeCode == TransportPacketType.Sync)
                 {
                     SyncPacket syncPacket = new SyncPacket(packet.Payload);
-                    if (syncPacket.SyncType == SyncPacketType.HelloSync)
+                    if (syncPacket.SyncType == SyncPacketType.Hello)
                     {
                         SyncHello hello = new SyncHello(packet.Payload);
                         lock (m_foundGames)

@@ -448,7 +448,7 @@ public class PlayerObject : NetworkGameObject
 
     public static void OnNetworkPlayerDiscovered ( NetworkObject nObject, SyncThatIsType type )
     {
-        if (type == SyncThatIsType.Player) {
+        if (type == SyncThatIsType.Entity) {
             Debug.Log ("new player discovered ID: " + nObject.ObjectId);
             // A discovery can arrive for a ship that already exists, and this guard stops a
             // duplicate from spawning.
@@ -462,7 +462,7 @@ public class PlayerObject : NetworkGameObject
 
     public static void OnNetworkPlayerDestroyed ( NetworkObject nObject )
     {
-        if (nObject.ThatIsType == SyncThatIsType.Player) {
+        if (nObject.ThatIsType == SyncThatIsType.Entity) {
             PlayerObject pObject = PlayerObject.GetPlayerObject (nObject.ObjectId);
             if (pObject != null) {
                 // The explosion is placed at the last networked position, with size 2.

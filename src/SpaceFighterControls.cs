@@ -44,7 +44,7 @@ public class SpaceFighterControls : GameEntityController {
 				addon.ServerUpdate (this);
 			}
 
-			m_moveVector = Controller.GetAxis(AxisCode.Move);		
+			m_moveVector = Controller.GetAxis(AxisCode.Vertical0);		
 			
 			// Reverse thrust scales by Deceleration and forward by Acceleration, so each can be
 			// tuned on its own.
@@ -54,7 +54,7 @@ public class SpaceFighterControls : GameEntityController {
 			{ m_moveVector *= Acceleration; }
 			
 			//Apply rotation
-			m_rotation = Controller.GetAxis(AxisCode.Mrot) * Rotation;
+			m_rotation = Controller.GetAxis(AxisCode.Horizontal0) * Rotation;
 			// Force is applied in Update scaled by frame time, so total push does not depend on
 			// frame rate.
 			m_rigidbody.AddRelativeForce(Vector2.up * m_moveVector * Time.deltaTime);

@@ -11,10 +11,6 @@ namespace BraroTor
         Submit,
         Cancel,
         Mlook,
-        ToggleMlook,
-
-        // Read by SpaceFighterControls for thrust and turning; set by LocalInput under Vertical0 and Horizontal0.
-        Move = Vertical0,
-        Mrot = Horizontal0
+        ToggleMlook
     }
 }

@@ -63,7 +63,7 @@ namespace BraroTor.Networking
         {
             switch (packet.SyncType)
             {
-                case SyncPacketType.JoinSync:
+                case SyncPacketType.Join:
                     SyncJoin joinPacket = new SyncJoin(packet.Payload);
                     joinPacket.ClientEndpoint = packet.ClientEndpoint;
                     if (OnPlayerJoin != null)
@@ -76,7 +76,7 @@ namespace BraroTor.Networking
                     }
                     break;
 
-                case SyncPacketType.PlayerSync:
+                case SyncPacketType.Player:
                     NetworkPlayer player = NetworkPlayer.GetPlayer(packet.ClientEndpoint);
                     if (player != null && player.IsAlive)
                     {
@@ -236,11 +236,11 @@ namespace BraroTor.Networking
                             SyncPacket syncPacket = new SyncPacket(packet.Payload);
                             switch (syncPacket.SyncType)
                             {
-                                case SyncPacketType.PlayerSync:
+                                case SyncPacketType.Player:
                                     PlayerSync.InvokePlayerSync(new SyncPlayer(syncPacket.Payload));
                                     break;
 
-                                case SyncPacketType.PlayerSyncTimer:
+                                case SyncPacketType.PlayerTimer:
                                     PlayerSync.InvokePlayerTimerSync(new SyncPlayerTimer(syncPacket.Payload));
                                     break;
 

@@ -6,7 +6,7 @@ namespace BraroTor.Networking
     public class NetworkStringTableIndexPacket : NetworkStringResourcePacket
     {
         public NetworkStringTableIndexPacket(int[] resourceIndex)
-            : base(ResourcePacketType.Index)
+            : base(ResourcePacketType.TableIndex)
         {
             Payload.BlobWriter.Write((short)resourceIndex.Length);
             foreach (int id in resourceIndex)

@@ -4,9 +4,6 @@ namespace BraroTor.Networking
     {
         Content,
         EmptyContent,
-        Index,
-
-        // The server writes Index, the client reads TableIndex.
-        TableIndex = Index
+        TableIndex
     }
 }

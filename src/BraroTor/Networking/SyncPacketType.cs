@@ -9,12 +9,6 @@ namespace BraroTor.Networking
         WhatIs,
         ThatIs,
         Hello,
-        Client,
-
-        // Names read by NetworkLoop and NetworkGameFinder, the same values that the packets write.
-        JoinSync = Join,
-        PlayerSync = Player,
-        PlayerSyncTimer = PlayerTimer,
-        HelloSync = Hello
+        Client
     }
 }

@@ -9,9 +9,6 @@ namespace BraroTor.Networking
         Projectile,
         Explosion,
         Score,
-        SceneObject,
-
-        // A NetworkEntity is made as Entity and found again as Player.
-        Player = Entity
+        SceneObject
     }
 }
