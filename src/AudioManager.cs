@@ -83,10 +83,10 @@ public class AudioManager : MonoBehaviour {
             // now.
             GameObject[] audioHolders = GameObject.FindGameObjectsWithTag("AudioClip");
             foreach (GameObject audioholder in audioHolders) {
-                AudioSource temp = audioholder.GetComponent<AudioSource>();
+                AudioSource audioSource = audioholder.GetComponent<AudioSource>();
 
-                if (temp != null) {
-                    sfxSources.Add(temp);
+                if (audioSource != null) {
+                    sfxSources.Add(audioSource);
                 }
             }
             return sfxSources;

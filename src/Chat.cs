@@ -35,8 +35,8 @@ public class Chat : TextArea {
 	}
 	
 	protected override void Start () {
-		GameObject chatno= GameObject.Instantiate(Resources.Load("Prefabs/ChatPanel")) as GameObject;
-		chatno.transform.SetParent(GameObject.Find("UI Hud").transform);
+		GameObject chatPanel= GameObject.Instantiate(Resources.Load("Prefabs/ChatPanel")) as GameObject;
+		chatPanel.transform.SetParent(GameObject.Find("UI Hud").transform);
 		
 		TextInput= GameObject.Find("ChatInputField").GetComponent<InputField>();
 		TextField= GameObject.Find("TextField").GetComponent<Text>();

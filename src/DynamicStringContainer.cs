@@ -37,14 +37,14 @@ public class DynamicStringContainer : MonoBehaviour {
 
     private void refreshText()
     {
-        string sb = string.Empty;
+        string lines = string.Empty;
 
         while (m_strings.Count > 0)
         {
-            sb = sb + m_strings.Dequeue() + "\n";
+            lines = lines + m_strings.Dequeue() + "\n";
         }
 
-        GetComponent<Text>().text = (m_baseString + "\n" + sb);
+        GetComponent<Text>().text = (m_baseString + "\n" + lines);
     }
 
     public void AddString(string str)

@@ -9,8 +9,8 @@ public class ExampleColorReceiver : MonoBehaviour {
 
 	void OnGUI() {
 		Rect rect = Camera.main.pixelRect;
-		Rect rect2 = new Rect(rect.center.x + rect.height / 6f + 50, rect.center.y, 100, 100);
-		GUI.Label(rect2, "#" +   ToHex(color.r) + ToHex(color.g) + ToHex(color.b));
+		Rect labelRect = new Rect(rect.center.x + rect.height / 6f + 50, rect.center.y, 100, 100);
+		GUI.Label(labelRect, "#" +   ToHex(color.r) + ToHex(color.g) + ToHex(color.b));
 	}
 
 	string ToHex(float n) {

@@ -125,11 +125,11 @@ public class NetworkGameObject : MonoBehaviour
     /// </summary>
     public static T FindSpawnedObject<T>(int id) where T : NetworkGameObject
     {
-        T[] projectiles = FindObjectsOfType<T>();
-        foreach (T p in projectiles)
+        T[] objects = FindObjectsOfType<T>();
+        foreach (T o in objects)
         {
-            if (p.NObject.ObjectId == id)
-                return p;
+            if (o.NObject.ObjectId == id)
+                return o;
         }
         return null;
     }

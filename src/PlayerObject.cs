@@ -139,13 +139,13 @@ public class PlayerObject : NetworkGameObject
     /// <param name="playercolor">Playercolor.</param>
     private void SetPlayerColor(Color playercolor)
     {
-        SpriteRenderer[] names = this.gameObject.GetComponentsInChildren<SpriteRenderer>();
-        foreach (SpriteRenderer n in names)
+        SpriteRenderer[] spriteRenderers = this.gameObject.GetComponentsInChildren<SpriteRenderer>();
+        foreach (SpriteRenderer spriteRenderer in spriteRenderers)
         {
-            if(n.gameObject.tag == "PlayerColor")
+            if(spriteRenderer.gameObject.tag == "PlayerColor")
             {
                 playercolor.a = 1;
-                n.color = playercolor;
+                spriteRenderer.color = playercolor;
             }
         }
     }

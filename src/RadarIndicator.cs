@@ -114,10 +114,10 @@ public class RadarIndicator : EntityIndicator
 
         // The line starts 25 units from the target toward the viewer, so the target's own collider
         // does not block it.
-        Vector2 FingerPrickingTheIceCube = (Vector2)((to.transform.position - Target.transform.position).normalized * 25 +
+        Vector2 lineStart = (Vector2)((to.transform.position - Target.transform.position).normalized * 25 +
                                                 Target.transform.position);
 
-        hit = Physics2D.Linecast (FingerPrickingTheIceCube, to.transform.position, RadarLayerMask);
+        hit = Physics2D.Linecast (lineStart, to.transform.position, RadarLayerMask);
 
         // Visible only when the first hit on the mask is the viewer itself; a viewer with no solid
         // collider never sees anything.

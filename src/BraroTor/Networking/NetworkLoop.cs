@@ -133,10 +133,10 @@ namespace BraroTor.Networking
                         break;
 
                     case TransportPacketType.Input:
-                        NetworkPlayer ceh = NetworkPlayer.GetPlayer(packet.ClientEndpoint);
-                        if (ceh != null)
+                        NetworkPlayer player = NetworkPlayer.GetPlayer(packet.ClientEndpoint);
+                        if (player != null)
                         {
-                            ceh.Update(new NetworkInput(packet.Payload));
+                            player.Update(new NetworkInput(packet.Payload));
                         }
                         break;
 

@@ -112,13 +112,13 @@ namespace BraroTor.Networking
         {
             byte[] output = base.Receive(ref endpoint);
 
-            IPEndPoint parEnpoint = endpoint;
+            IPEndPoint newEndpoint = endpoint;
             if (!m_remoteClients.ContainsKey(endpoint))
             {
                 if (OnNewConnection != null)
                     UnitySyncObject.Singleton.Enqueue(new SyncObjectTask((objects) =>
                         {
-                            OnNewConnection(parEnpoint);
+                            OnNewConnection(newEndpoint);
                             return null;
                         }));
             }
