@@ -41,7 +41,7 @@ public class EntityIndicator : FollowUi {
 	
 	public static EntityIndicator SpawnEntityIndicator (GameObject target) {
 		GameObject prefab= Resources.Load("Prefabs/Hud/EntityIndicator") as GameObject;
-		GameObject indObj= Instantiate(prefab) as GameObject;
+		GameObject indObj= Instantiate(prefab);
 		EntityIndicator ind= indObj.GetComponent<EntityIndicator>();
 		ind.transform.SetParent(GameObject.Find("UI").transform, false);
 		ind.Target= target;

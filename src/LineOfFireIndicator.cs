@@ -47,8 +47,8 @@ public class LineOfFireIndicator : PlayerHudIndicator
 	
 	public static LineOfFireIndicator SpawnLineOfFireIndicator (GameObject target)
 	{
-		LineOfFireIndicator lofIndicator = (LineOfFireIndicator)(GameObject.Instantiate((GameObject) 
-		                                                           Resources.Load ("Prefabs/Hud/LofIndicator")) as GameObject).GetComponent<EntityIndicator> ();
+		LineOfFireIndicator lofIndicator = (LineOfFireIndicator)GameObject.Instantiate((GameObject) 
+		                                                           Resources.Load ("Prefabs/Hud/LofIndicator")).GetComponent<EntityIndicator> ();
 		lofIndicator.transform.SetParent (GameObject.Find ("UI").transform, false);
 		lofIndicator.Target = target;
 		return lofIndicator;

@@ -298,7 +298,7 @@ public class MainMenu : MonoBehaviour
                         continue;
                     }
                     UnityEngine.Debug.Log("Creating new ServerText for IP: " + games[i].GameAddress);
-                    GameObject t = Instantiate(ServerText) as GameObject;
+                    GameObject t = Instantiate(ServerText);
 
                     Text textName = t.GetComponent<Text>();
 

@@ -84,8 +84,7 @@ public class ProjectileObject : NetworkGameObject
     public static GameObject SpawnProjectile ( NetworkProjectile nP, GameObject prefab ) 
     {
         ProjectileObject pObject ;
-        // Both sides are compared as bytes because the type is read from network data.
-        if ((byte)nP.ProjectileType == (byte)ProjectileType.Slug) {
+        if (nP.ProjectileType == ProjectileType.Slug) {
             // The slug spawns without a position; it gets the networked one below.
             pObject = NetworkGameObject.SpawnObject<SlugObject> ( prefab);
             pObject.NObject = new SlugProjectile (nP.ObjectId);
@@ -130,7 +129,7 @@ public class ProjectileObject : NetworkGameObject
                 // prefab is chosen.
                 NetworkProjectile nProj = new NetworkProjectile (nObject.Blob);
                 ProjectileObject.SpawnProjectile (nProj, 
-                                                  (GameObject)Resources.Load ((byte)nProj.ProjectileType == (byte)ProjectileType.Slug ? 
+                                                  (GameObject)Resources.Load (nProj.ProjectileType == ProjectileType.Slug ? 
                                                                               "Prefabs/Projectiles/Slug" : 
                                                                               "Prefabs/Projectiles/Light Rocket"));
             }

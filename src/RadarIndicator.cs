@@ -83,8 +83,8 @@ public class RadarIndicator : EntityIndicator
 
     public static RadarIndicator SpawnRadarIndicator(GameObject target)
     {
-        RadarIndicator radarIndicator = (Instantiate ((GameObject) Resources.Load 
-            ("Prefabs/Hud/RadarIndicator")) as GameObject).GetComponent<RadarIndicator> ();
+        RadarIndicator radarIndicator = Instantiate ((GameObject) Resources.Load 
+            ("Prefabs/Hud/RadarIndicator")).GetComponent<RadarIndicator> ();
         radarIndicator.transform.SetParent (GameObject.Find ("UI").transform, false);
         radarIndicator.Target = target;
         return radarIndicator;

@@ -39,7 +39,7 @@ public class ResourceBar : FollowUi ,IResourceBar
 
 	public static ResourceBar SpawnResourceBar (GameObject target)
 	{
-		ResourceBar resourceBar = (GameObject.Instantiate((GameObject) Resources.Load ("Prefabs/Hud/HullBar")) as GameObject).GetComponent<ResourceBar> ();
+		ResourceBar resourceBar = GameObject.Instantiate((GameObject) Resources.Load ("Prefabs/Hud/HullBar")).GetComponent<ResourceBar> ();
 		resourceBar.transform.SetParent (GameObject.Find("UI").transform, false);
 		resourceBar.Target = target;
 		return resourceBar;

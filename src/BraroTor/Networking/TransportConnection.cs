@@ -98,7 +98,7 @@ namespace BraroTor.Networking
             BinaryWriter writer = new BinaryWriter(stream);
 
             writer.Write((int)packet.TypeCode);
-            writer.Write((int)packet.Payload.Buffer.Length);
+            writer.Write(packet.Payload.Buffer.Length);
             writer.Write(packet.Payload.Buffer);
 
             stream.Position = 0;
