@@ -245,7 +245,6 @@ public class PlayerObject : NetworkGameObject
         }
 
         //Respawn player
-        var player = this.Player;
         if (Player != null) {
             Player.RespawnWatch.Reset ();
         }
